@@ -130,7 +130,7 @@ namespace SydaTia.Game
 
         /// <summary>
         /// Moves the no-ads button to 200 units left of m_OriginPos[0].x and the bonus button to
-        /// 200 right of it, over 0.3 s. Calls are ignored while any button tween is still playing.
+        /// 200 right of its own, m_OriginPos[1].x, over 0.3 s. Calls are ignored while a tween plays.
         /// </summary>
         public void HideBtn()
         {
@@ -141,7 +141,7 @@ namespace SydaTia.Game
 
             m_Tween = DOTween.Sequence()
                      .Join(m_NoADBtn.GetComponent<RectTransform>().DOAnchorPosX(m_OriginPos[0].x - 200, .3f))
-                     .Join(m_BonusBtn.GetComponent<RectTransform>().DOAnchorPosX(m_OriginPos[0].x + 200, .3f));
+                     .Join(m_BonusBtn.GetComponent<RectTransform>().DOAnchorPosX(m_OriginPos[1].x + 200, .3f));
         }
 
         /// <summary>

@@ -1,0 +1,69 @@
+// Stand-in for the Spine runtime (Spine, Spine.Unity): a SkeletonGraphic whose AnimationState
+// records which animation each track plays. Nothing is drawn.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Spine
+{
+    public class Animation
+    {
+        public readonly string Name;
+
+        public Animation(string name)
+        {
+            Name = name;
+        }
+    }
+
+    public class TrackEntry
+    {
+        public int TrackIndex;
+        public Animation Animation;
+        public bool Loop;
+    }
+
+    public class AnimationState
+    {
+        private readonly Dictionary<int, TrackEntry> m_Tracks = new Dictionary<int, TrackEntry>();
+
+        // Replaces what the track plays.
+        public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
+        {
+            TrackEntry entry = new TrackEntry();
+            entry.TrackIndex = trackIndex;
+            entry.Animation = new Animation(animationName);
+            entry.Loop = loop;
+            m_Tracks[trackIndex] = entry;
+            return entry;
+        }
+
+        // What the track plays, or null.
+        public TrackEntry GetCurrent(int trackIndex)
+        {
+            TrackEntry entry;
+            return m_Tracks.TryGetValue(trackIndex, out entry) ? entry : null;
+        }
+    }
+}
+
+namespace Spine.Unity
+{
+    public class SkeletonGraphic : MonoBehaviour
+    {
+        // Each copy of a prefab gets its own state on first use.
+        [System.NonSerialized]
+        private Spine.AnimationState m_State;
+
+        public Spine.AnimationState AnimationState
+        {
+            get
+            {
+                if (m_State == null)
+                {
+                    m_State = new Spine.AnimationState();
+                }
+                return m_State;
+            }
+        }
+    }
+}
