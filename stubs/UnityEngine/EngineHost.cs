@@ -191,20 +191,23 @@ internal static class Engine
         }
     }
 
+    private static float s_FixedClock;
+
     internal static void Step(float dt)
     {
         Time.s_FrameCount++;
         Time.s_UnscaledDeltaTime = dt;
-        Time.s_DeltaTime = Time.s_FixedDeltaTime = dt * Time.timeScale;
+        Time.s_DeltaTime = dt * Time.timeScale;
         Time.s_Time += Time.s_DeltaTime;
         Time.s_UnscaledTime += dt;
 
         Broadcast(null);
-        if (Time.s_DeltaTime > 0f)
+        // As many fixed steps of fixedDeltaTime as the frame's time holds, as the engine runs them.
+        for (s_FixedClock += Time.s_DeltaTime; s_FixedClock >= Time.s_FixedDeltaTime - 1e-5f; s_FixedClock -= Time.s_FixedDeltaTime)
         {
             Broadcast("FixedUpdate");
             foreach (Rigidbody rb in s_Bodies.ToArray())
-                if (rb.m_GameObject.Live) rb.Integrate(Time.s_DeltaTime);
+                if (rb.m_GameObject.Live) rb.Integrate(Time.s_FixedDeltaTime);
         }
         Broadcast("Update");
         foreach (Coroutine c in s_Coroutines.ToArray())
