@@ -24,7 +24,7 @@ namespace SydaTia.Game
         #region  [Q]特效池初始化
         /// <summary>
         /// Sets up the effect pools once, before any Play call; each Play method returns silently
-        /// if its pool gives nothing. "bombHeart" is registered twice with the same arguments.
+        /// if its pool gives nothing.
         /// </summary>
         private void Init()
         {
@@ -48,8 +48,8 @@ namespace SydaTia.Game
             go = m_Loader.LoadSync("bombHeart_Small") as GameObject;
             TMonoSingleton<GameObjectPoolMgr>.S.AddPool("bombHeart_Small", go, 2, 1);
 
-            go = m_Loader.LoadSync("bombHeart") as GameObject;
-            TMonoSingleton<GameObjectPoolMgr>.S.AddPool("bombHeart", go, 2, 1);
+            go = m_Loader.LoadSync("Eff_DiamondBigGet") as GameObject;
+            TMonoSingleton<GameObjectPoolMgr>.S.AddPool("Eff_DiamondBigGet", go, 2, 1);
         }
         #endregion
 

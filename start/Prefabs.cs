@@ -25,7 +25,7 @@ namespace Start
 
         // The effects that EffectControl pools.
         private static readonly string[] s_Effects =
-            { "p_Correct", "p_SoftPunchHeavy", "Whoosh-in", "bombHeart", "show_heart", "bombHeart_Small" };
+            { "p_Correct", "p_SoftPunchHeavy", "Whoosh-in", "bombHeart", "show_heart", "bombHeart_Small", "Eff_DiamondBigGet" };
 
         // Arrays sized as the code reads them; any other gets one element.
         private static readonly Dictionary<string, int> s_ArraySizes = new Dictionary<string, int>
