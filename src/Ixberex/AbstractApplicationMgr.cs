@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Ixberex
@@ -11,7 +10,6 @@ namespace Ixberex
     public abstract class AbstractApplicationMgr<T> : TMonoSingleton<T> where T : AbstractApplicationMgr<T>
     {
         private bool m_Started = false;
-        private List<AbstractModule> m_Modules = new List<AbstractModule>();
 
         /// <summary>
         /// Sealed, so an app cannot skip the start sequence by overriding it.
@@ -46,9 +44,7 @@ namespace Ixberex
             {
                 if (!type.IsAbstract && type.IsSubclassOf(typeof(AbstractModule)))
                 {
-                    AbstractModule module = (AbstractModule)Activator.CreateInstance(type);
-                    m_Modules.Add(module);
-                    module.AwakeCom();
+                    ((AbstractModule)Activator.CreateInstance(type)).AwakeCom();
                 }
             }
         }
