@@ -3,7 +3,10 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Loader;
-using System.Text;
+using Xunit;
+
+// The sessions share the machine's clock and temp folder; one at a time keeps runs plain.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Tests
 {
