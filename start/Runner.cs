@@ -14,8 +14,8 @@ using Object = UnityEngine.Object;
 namespace Start
 {
     /// <summary>
-    /// Boots the game as the engine would, then runs the typed commands of DESIGN.md ("The engine's
-    /// part"), one a line, printing the game's log and the answers.
+    /// Boots the game as the engine would, then runs the typed commands of the README's command table
+    /// ("Start"), one a line, printing the game's log and the answers.
     /// </summary>
     public class Runner
     {

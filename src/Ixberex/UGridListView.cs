@@ -72,17 +72,5 @@ namespace Ixberex
                 }
             }
         }
-
-        /// <summary>
-        /// The cell showing index, or null when index is outside the data count.
-        /// </summary>
-        public Transform GetCell(int index)
-        {
-            if (index < 0 || index >= m_DataCount || index >= m_Cells.Count)
-            {
-                return null;
-            }
-            return m_Cells[index];
-        }
     }
 }

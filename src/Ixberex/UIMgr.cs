@@ -57,15 +57,6 @@ namespace Ixberex
             return null;
         }
 
-        public void ClosePanel<T>(T uiID) where T : IConvertible
-        {
-            AbstractPanel panel = FindPanel(uiID.ToInt32(null));
-            if (panel != null)
-            {
-                panel.CloseSelfPanel();
-            }
-        }
-
         /// <summary>
         /// The front-most open panel of the normal layer that is not hiding, or null.
         /// </summary>

@@ -36,13 +36,6 @@ namespace Spine
             m_Tracks[trackIndex] = entry;
             return entry;
         }
-
-        // What the track plays, or null.
-        public TrackEntry GetCurrent(int trackIndex)
-        {
-            TrackEntry entry;
-            return m_Tracks.TryGetValue(trackIndex, out entry) ? entry : null;
-        }
     }
 }
 

@@ -74,8 +74,6 @@ namespace UnityEngine
         internal bool m_Awoken, m_OnSent, m_Started;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
     }
 
     public class YieldInstruction { }

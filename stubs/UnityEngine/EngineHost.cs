@@ -66,7 +66,7 @@ namespace UnityEngine
             Input.s_Mouse = position;
         }
 
-        /// <summary>GetKeyDown and GetKey are true during the next frame only.</summary>
+        /// <summary>GetKeyDown is true during the next frame only.</summary>
         public static void PressKey(KeyCode key) { Input.s_Keys.Add(key); }
 
         /// <summary>Sends e.g. OnApplicationPause(true) to every active script.</summary>
@@ -196,7 +196,6 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             Time.s_FrameCount++;
-            Time.s_UnscaledDeltaTime = dt;
             Time.s_DeltaTime = dt * Time.timeScale;
             Time.s_Time += Time.s_DeltaTime;
             Time.s_UnscaledTime += dt;

@@ -15,13 +15,11 @@ namespace UnityEngine
     /// <summary>Simulated clocks, advanced by EngineHost.Step, so runs repeat.</summary>
     public static class Time
     {
-        internal static float s_DeltaTime, s_UnscaledDeltaTime, s_FixedDeltaTime = 0.02f, s_Time, s_UnscaledTime;
+        internal static float s_DeltaTime, s_FixedDeltaTime = 0.02f, s_Time, s_UnscaledTime;
         internal static int s_FrameCount;
         public static float deltaTime => s_DeltaTime;
-        public static float unscaledDeltaTime => s_UnscaledDeltaTime;
         public static float fixedDeltaTime => s_FixedDeltaTime;
         public static float time => s_Time;
-        public static float unscaledTime => s_UnscaledTime;
         public static float realtimeSinceStartup => s_UnscaledTime;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount => s_FrameCount;
@@ -40,9 +38,7 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => button == 0 && s_Down;
         public static bool GetMouseButtonUp(int button) => button == 0 && s_Up;
         public static bool GetKeyDown(KeyCode key) => s_Keys.Contains(key);
-        public static bool GetKey(KeyCode key) => s_Keys.Contains(key);
         public static bool multiTouchEnabled { get; set; } = true;
-        public static int touchCount => s_Pressed || s_Up ? 1 : 0;
     }
 
     public static class SleepTimeout

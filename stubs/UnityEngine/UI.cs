@@ -60,10 +60,7 @@ namespace UnityEngine.UI
         public void SetNativeSize() { if (sprite != null) rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height); }
     }
 
-    public class RawImage : Graphic
-    {
-        public Texture texture { get; set; }
-    }
+    public class RawImage : Graphic { }
 
     public class Text : Graphic
     {
