@@ -1,6 +1,5 @@
 // Stand-in for the Spine runtime (Spine, Spine.Unity): a SkeletonGraphic whose AnimationState
-// records which animation each track plays. Nothing is drawn.
-using System.Collections.Generic;
+// hands back a TrackEntry naming the animation set on a track. Nothing is drawn.
 using UnityEngine;
 
 namespace Spine
@@ -24,8 +23,6 @@ namespace Spine
 
     public class AnimationState
     {
-        private readonly Dictionary<int, TrackEntry> m_Tracks = new Dictionary<int, TrackEntry>();
-
         // Replaces what the track plays.
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
@@ -33,7 +30,6 @@ namespace Spine
             entry.TrackIndex = trackIndex;
             entry.Animation = new Animation(animationName);
             entry.Loop = loop;
-            m_Tracks[trackIndex] = entry;
             return entry;
         }
     }
