@@ -301,6 +301,8 @@ namespace SydaTia.Game
         /// </summary>
         public void HitTarget(Transform parent)
         {
+            // The shot ends here, so its run-time check cannot reset the captured ball.
+            m_IsShot = false;
             m_RigidBody.useGravity = false;
             m_RigidBody.isKinematic = true;
             m_LimitY = false;

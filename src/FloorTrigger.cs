@@ -30,6 +30,7 @@ namespace SydaTia.Game
         {
             m_OriginColor = originColor;
             m_TargetColor = targetColor;
+            m_SpriteRenderer.color = m_OriginColor;
         }
 
         private void OnTriggerEnter(Collider other)

@@ -91,8 +91,8 @@ namespace SydaTia.Game
             }
             else
             {
-                m_ShakeInstance.ScaleMagnitude = magn;
-                m_ShakeInstance.ScaleRoughness = rough;
+                m_ShakeInstance.Magnitude = magn;
+                m_ShakeInstance.Roughness = rough;
                 m_ShakeInstance.StartFadeIn(fadeInTime);
             }
         }

@@ -90,11 +90,12 @@ namespace SydaTia.Game
 
         /// <summary>
         /// Writes the play time at once, then again on a 60-second timer, so the stored value lags
-        /// real time by at most about a minute.
+        /// real time by at most about a minute. The timer replaces the one started before.
         /// </summary>
         public void StartTimeRecord()
         {
             OnGameTimeRecord(0);
+            Timer.S.Cancel(m_GameplayTimer);
             m_GameplayTimer = Timer.S.Post2Really(OnGameTimeRecord, 60.0f, -1);
         }
 

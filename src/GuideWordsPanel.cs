@@ -61,6 +61,8 @@ namespace SydaTia.Game
             m_BtnGet.gameObject.SetActive(false);
             m_TrsArrow.gameObject.SetActive(false);
             m_TrsArrowOps.gameObject.SetActive(false);
+            m_ShowArrow1 = false;
+            m_ShowArrow2 = false;
             m_TxtWords.text = TDLanguageTable.Get(args[1].ToString());
             m_TarDialogPos = Helper.String2Vector2(args[2].ToString());
             if (args.Length > 3)

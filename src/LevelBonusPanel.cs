@@ -47,11 +47,14 @@ namespace SydaTia.Game
             m_TxtDouble.text = string.Format("x{0}", m_RewardRate);
             m_TxtReward.text = string.Format("+{0} Time", m_RewardNum);
 
-            // This only hides the button and nothing here shows it again, so once hidden it stays
-            // hidden on later opens.
+            // Shown only while a rewarded ad is ready.
             if (!GameExtensions.IsRewardReady("Reward0"))
             {
                 m_BtnDouble.gameObject.SetActive(false);
+            }
+            else
+            {
+                m_BtnDouble.gameObject.SetActive(true);
             }
 
             GameExtensions.CallWithDelay(this, () =>

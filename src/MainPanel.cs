@@ -100,6 +100,7 @@ namespace SydaTia.Game
 
             m_BtnClassic.onClick.RemoveListener(OnClickClassic);
             m_BtnShare.onClick.RemoveListener(OnClickShare);
+            m_BtnStart.onClick.RemoveListener(OnClickClassic);
             m_ToggleSound.onValueChanged.RemoveListener(OnToggleSound);
             m_ToggleVibrate.onValueChanged.RemoveListener(OnToggleVibrate);
         }

@@ -54,11 +54,14 @@ namespace SydaTia.Game
             m_RewardRate = m_RewardNum <= 200 ? 3: 2;
             m_TxtDouble.text =  string.Format("x{0}", m_RewardRate);
 
-            // This only hides the button and nothing here shows it again, so it stays hidden on
-            // later opens.
+            // Shown only while a rewarded ad is ready.
             if (!GameExtensions.IsRewardReady("Reward0"))
             {
                 m_BtnDouble.gameObject.SetActive(false);
+            }
+            else
+            {
+                m_BtnDouble.gameObject.SetActive(true);
             }
 
             m_TxtReward.text = string.Format("+{0} Tickets", m_RewardNum);

@@ -140,7 +140,7 @@ namespace SydaTia.Game
         
         public override void OnLevelPass()
         {
-            base.OnLevelClean();
+            base.OnLevelPass();
             
             // 通关则刷新一次地形面板
             ChangeGroundColor();

@@ -34,6 +34,12 @@ namespace SydaTia.Game
             LoadGroundBall(0);
         }
 
+        private void OnDestroy()
+        {
+            TSingleton<EventSystem>.S.UnRegister(EventID.OnBallChange, LoadGroundBall);
+            TSingleton<EventSystem>.S.UnRegister(EventID.LevelOver, OnLevelOver);
+        }
+
         /// <summary>
         /// The mover and ball are fetched lazily because the level may create them after this
         /// Awake.

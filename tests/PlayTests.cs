@@ -134,6 +134,15 @@ namespace Tests
             Assert.Equal(3, game.State("health"));
             Assert.Contains("toggle m_TogglesProgress[0] on", game.Do("screen"));
             Assert.Equal(Spawn, Pos(Ball(game)));
+
+            // Caught late in a shot's 4 s run: the shot ends there, so no reset and no life lost.
+            game.Do("drag 540 1000 729 1000", "wait 3.4");
+            SetPos(game, Ball(game), hole[0], 0.35f, hole[2] - 1.8f);
+            game.Do("wait 0.02");
+            SetPos(game, Ball(game), hole[0], 0.35f, hole[2] - 1.8f);
+            Assert.DoesNotContain("sfx_dead", game.Do("wait 1.7"));
+            Assert.Equal(2, game.State("progress"));
+            Assert.Equal(3, game.State("health"));
         }
 
         [Fact]

@@ -106,6 +106,8 @@ namespace Tests
             Assert.DoesNotContain("OffTimeInter", game.Do("pause", "resume"));
             Run(Data(game), "SetLastPlayTime", stamp(3));
             Assert.Contains("Ad interstitial OffTimeInter", game.Do("pause", "resume"));
+            // Each resume restarts the play-time timer instead of adding one: it and the autosave.
+            Assert.Equal(2, ((IList)Get(game.Static("Ixberex.Timer", "S"), "m_Items")).Count);
 
             var again = new Session(game.DataFolder);
             Assert.Equal(new[] { 1, 1505, 2 }, new[] { again.State("grade"), again.State("coins"), again.State("ball") });
@@ -147,13 +149,15 @@ namespace Tests
             game.Do("hit FlyWall");
             Assert.Null(Find(game, "FlyWall"));
 
-            // The floor flashes red and back once per entry; an entry during a flash starts none.
+            // The floor rests blue, flashes red and back once per entry; an entry during a flash starts none.
             object floor = Find(game, "Floor", "SydaTia.Game.FloorTrigger");
-            Run(floor, "SetColor", New(game, "UnityEngine.Color", 1f, 1f, 1f, 1f), New(game, "UnityEngine.Color", 1f, 0f, 0f, 1f));
+            Run(floor, "SetColor", New(game, "UnityEngine.Color", 0f, 0f, 1f, 1f), New(game, "UnityEngine.Color", 1f, 0f, 0f, 1f));
+            Assert.Equal(1f, F(floor, "m_SpriteRenderer.color.b"));
             game.Do("enter Floor", "wait 0.1");
             Assert.InRange(F(floor, "m_SpriteRenderer.color.r"), 0.7f, 1f);
             game.Do("enter Floor", "wait 0.15");
             Assert.InRange(F(floor, "m_SpriteRenderer.color.r"), 0f, 0.1f);
+            Assert.InRange(F(floor, "m_SpriteRenderer.color.b"), 0.9f, 1f);
         }
 
         [Fact]
@@ -169,9 +173,10 @@ namespace Tests
             game.Do("wait 0.1");
             Assert.Equal(0f, F(cam, "camPosition.z"), 2);
 
-            // One sustained shake, retuned rather than stacked; a one-off comes and goes.
+            // One sustained shake, retuned to the new strength rather than stacked; a one-off comes and goes.
             Run(cam, "StartShakeCam", 0.5f, 5f, 0.1f);
-            Run(cam, "StartShakeCam", 0.5f, 5f, 0.1f);
+            Run(cam, "StartShakeCam", 0.2f, 4f, 0.1f);
+            Assert.Equal(0.2f, F(cam, "m_ShakeInstance.Magnitude"));
             Run(cam, "ShakeExtraOnce", 0.5f, 5f, 0.1f);
             Assert.Equal(2, ((IList)Get(shaker, "m_Instances")).Count);
             game.Do("wait 0.3");

@@ -40,6 +40,14 @@ namespace Ixberex
             return item.id;
         }
 
+        /// <summary>
+        /// Stops the timer with that id; an unknown id does nothing.
+        /// </summary>
+        public void Cancel(int id)
+        {
+            m_Items.RemoveAll(x => x.id == id);
+        }
+
         private void Update()
         {
             float now = Time.realtimeSinceStartup;

@@ -75,14 +75,12 @@ namespace EZCameraShake
         public Vector3 RotationInfluence;
         // Dropped by the shaker once it has faded out.
         public bool DeleteOnInactive = true;
-        // Multipliers on the magnitude and roughness, retuned while the shake runs.
-        public float ScaleMagnitude = 1f;
-        public float ScaleRoughness = 1f;
+        // Retuned while the shake runs.
+        public float Magnitude;
+        public float Roughness;
 
         internal bool m_Sustain;
         internal float m_FadeOutTime;
-        private readonly float m_Magnitude;
-        private readonly float m_Roughness;
         // The fade level, 0 to 1, and how fast it changes a second.
         private float m_Fade;
         private float m_FadeSpeed;
@@ -90,8 +88,8 @@ namespace EZCameraShake
 
         public CameraShakeInstance(float magnitude, float roughness)
         {
-            m_Magnitude = magnitude;
-            m_Roughness = roughness;
+            Magnitude = magnitude;
+            Roughness = roughness;
         }
 
         internal bool isInactive
@@ -125,9 +123,9 @@ namespace EZCameraShake
                 }
             }
             // Roughness is wobbles a second; the three axes wobble out of step.
-            m_Tick += deltaTime * m_Roughness * ScaleRoughness;
+            m_Tick += deltaTime * Roughness;
             double phase = m_Tick * 2.0 * Math.PI;
-            float amount = m_Magnitude * ScaleMagnitude * m_Fade;
+            float amount = Magnitude * m_Fade;
             return new Vector3((float)Math.Sin(phase) * amount, (float)Math.Sin(phase * 1.31 + 1.7) * amount, (float)Math.Sin(phase * 0.77 + 3.1) * amount);
         }
     }

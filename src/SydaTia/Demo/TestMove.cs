@@ -55,6 +55,7 @@ namespace SydaTia.Demo
                 
                 line.gameObject.SetActive(false);
                 
+                UpdateImpulse(Input.mousePosition);
                 rigidbody.AddForce(_impulse, ForceMode.Impulse);
             }
 
@@ -69,6 +70,7 @@ namespace SydaTia.Demo
             {
                 if (rigidbody.velocity.magnitude <= 0.01f)
                 {
+                    _bFired = false;
                     this.CallWithDelay(() =>
                     {
                         Reset();
