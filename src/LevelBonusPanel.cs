@@ -48,14 +48,7 @@ namespace SydaTia.Game
             m_TxtReward.text = string.Format("+{0} Time", m_RewardNum);
 
             // Shown only while a rewarded ad is ready.
-            if (!GameExtensions.IsRewardReady("Reward0"))
-            {
-                m_BtnDouble.gameObject.SetActive(false);
-            }
-            else
-            {
-                m_BtnDouble.gameObject.SetActive(true);
-            }
+            m_BtnDouble.gameObject.SetActive(GameExtensions.IsRewardReady("Reward0"));
 
             GameExtensions.CallWithDelay(this, () =>
             {

@@ -55,14 +55,7 @@ namespace SydaTia.Game
             m_TxtDouble.text =  string.Format("x{0}", m_RewardRate);
 
             // Shown only while a rewarded ad is ready.
-            if (!GameExtensions.IsRewardReady("Reward0"))
-            {
-                m_BtnDouble.gameObject.SetActive(false);
-            }
-            else
-            {
-                m_BtnDouble.gameObject.SetActive(true);
-            }
+            m_BtnDouble.gameObject.SetActive(GameExtensions.IsRewardReady("Reward0"));
 
             m_TxtReward.text = string.Format("+{0} Tickets", m_RewardNum);
 
