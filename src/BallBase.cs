@@ -227,7 +227,7 @@ namespace SydaTia.Game
             {
                 var pos = this.transform.position;
                 // Caps height at 0.35, the same height the target is set to in TargetBase.
-                pos.y = Mathf.Min(pos.y, 0.35f);
+                pos.y = Mathf.Min(pos.y, Define.FIXED_HORIZON_Y);
                 this.transform.position = pos;
             }
         }
@@ -248,7 +248,7 @@ namespace SydaTia.Game
             if (impulse.magnitude > 1.0f)
                 impulse.Normalize();
 
-            impulse *= 50.0f;
+            impulse *= Define.SLING_POWER_RATIO;
 
             // The direction is opposite to the drag, as the touch point minus the current
             // position, like pulling back a slingshot.
@@ -259,7 +259,7 @@ namespace SydaTia.Game
         {
             // Undoes the 50x scale, so the aim line is up to 6 units long at full drag; both ends
             // are nudged 0.1 along Z.
-            Vector3 impulse = m_Impulse / 50.0f;
+            Vector3 impulse = m_Impulse / Define.SLING_POWER_RATIO;
             TMonoSingleton<EffectControl>.S.SetLinePoint(this.transform.position + Vector3.forward * 0.1f, this.transform.position + impulse * 6.0f - Vector3.forward * 0.1f);
         }
 

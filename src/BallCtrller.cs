@@ -35,7 +35,7 @@ namespace SydaTia.Game
 
                 // Y is fixed at 0.35. X and z come from the recorded start, or the origin when
                 // there is no recorder.
-                m_Ball.transform.position = TSingleton<LevelMgr>.S.levelRecorder == null ? new Vector3(0f, 0.35f, 0f) : new Vector3(TSingleton<LevelMgr>.S.levelRecorder.ballInitPos.x, .35f, TSingleton<LevelMgr>.S.levelRecorder.ballInitPos.z);
+                m_Ball.transform.position = TSingleton<LevelMgr>.S.levelRecorder == null ? new Vector3(0f, Define.FIXED_HORIZON_Y, 0f) : new Vector3(TSingleton<LevelMgr>.S.levelRecorder.ballInitPos.x, Define.FIXED_HORIZON_Y, TSingleton<LevelMgr>.S.levelRecorder.ballInitPos.z);
                 m_Ball.limitY = TSingleton<LevelMgr>.S.levelRecorder == null || !TSingleton<LevelMgr>.S.levelRecorder.canBallFly;
                 
                 m_Ball.InitBallInfo();

@@ -26,7 +26,7 @@ namespace SydaTia.Game
         public const float SLING_POWER_RATIO = 50f;
 
         /// <summary>
-        /// Ball play height. BallCtrller and TestMove use the same 0.35 as a literal.
+        /// Ball play height.
         /// </summary>
         public const float FIXED_HORIZON_Y = 0.35f;
         

@@ -164,7 +164,7 @@ namespace SydaTia.Game
                     // Progress is raised before the chapter check, so the fifth completion makes
                     // it 5 and passes the chapter.
                     m_Process++;
-                    if (m_Process >= 5)
+                    if (m_Process >= Define.SUBLEVELCOUNTS)
                     {
                         DataClassHandler<GameData>.data.levelData.AddChapterGrade();
 
@@ -239,7 +239,7 @@ namespace SydaTia.Game
         private void ResetLevelParams()
         {
             m_LstLevelIds = TDLevelTable.GetLevelsByChapter();
-            m_Health = 3;
+            m_Health = Define.LEVEL_HEALTH;
             m_Process = 0;
         }
 

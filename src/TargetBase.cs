@@ -90,7 +90,7 @@ namespace SydaTia.Game
                     //Q：让槽（基于槽空心位置）向球方向慢慢转动，同时该Body为kinematic!
                     transform.LookAt(m_BallBase.transform.position);
                     transform.rotation = Quaternion.Euler(new Vector3(90, transform.eulerAngles.y, 180));
-                    transform.position = new Vector3(transform.position.x, 0.35f, transform.position.z);
+                    transform.position = new Vector3(transform.position.x, Define.FIXED_HORIZON_Y, transform.position.z);
 
                     // Every constraint except Y position and Y rotation is frozen, so the hole can
                     // only turn around Y and move vertically.

@@ -96,8 +96,8 @@ namespace SydaTia.Demo
             if (bCapY)
             {
                 Vector3 pos = transform.position;
-                // Also caps the height at 0.35, the same value as Define.FIXED_HORIZON_Y.
-                pos.y = Mathf.Min(pos.y, 0.35f);
+                // Also caps the height at the ball's play height.
+                pos.y = Mathf.Min(pos.y, Define.FIXED_HORIZON_Y);
                 transform.position = pos;
             }
         }
