@@ -40,7 +40,7 @@ namespace SydaTia.Game
         public const int LEVEL_HEALTH = 3;
 
         /// <summary>
-        /// These match the names LockLevelStart returns as literals for grade 0.
+        /// The fixed levels that LockLevelStart returns at grade 0.
         /// </summary>
         public const string CONST_LEVEL1 = "p_Level_1";
         public const string CONST_LEVEL2 = "p_Level_2";

@@ -60,7 +60,7 @@ namespace SydaTia.Game
             WheelMgr.S.InitWheelIds();
             TSingleton<LevelMgr>.S.Init();
 
-            DataAnalysisMgr.S.CustomEventDailySingle("StartGaming");
+            DataAnalysisMgr.S.CustomEventDailySingle(Define.START_GAME);
 
             DataClassHandler<GameData>.data.GetCoins();
             DataClassHandler<GameData>.data.GetGems();

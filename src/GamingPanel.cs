@@ -67,8 +67,7 @@ namespace SydaTia.Game
             // The hint is faded back in on every open, because the first touch fades it out.
             m_TxtHint.DOFade(1, 0.1f);
 
-            // The "GamingBanner" id must match the one hidden in OnClose.
-            AdsMgr.S.ShowBannerAd("GamingBanner", AdSize.SmartBanner);
+            AdsMgr.S.ShowBannerAd(Define.AD_GAMING_BANNER, AdSize.SmartBanner);
         }
 
         protected override void OnClose()
@@ -77,7 +76,7 @@ namespace SydaTia.Game
             m_BtnBack.onClick.RemoveAllListeners();
             m_BtnWheel.onClick.RemoveAllListeners();
             EasyTouch.On_TouchStart -= OnTouchStart;
-            AdsMgr.S.HideBannerAd("GamingBanner");
+            AdsMgr.S.HideBannerAd(Define.AD_GAMING_BANNER);
         }
 
         protected override void OnPanelHideComplete()

@@ -87,7 +87,7 @@ namespace SydaTia.Game
                 m_Componments[i].OnLevelStart();
             }
 
-            DataAnalysisMgr.S.CustomEventWithDate("StartGamingLevel", m_LevelPrefabName);
+            DataAnalysisMgr.S.CustomEventWithDate(Define.START_LEVEL, m_LevelPrefabName);
         }
 
         public void OverLevel()
@@ -160,7 +160,7 @@ namespace SydaTia.Game
                 bool isComplete = (bool)param[0];
                 if (isComplete)
                 {
-                    DataAnalysisMgr.S.CustomEventWithDate("CompleteGamingLevel", m_LevelPrefabName);
+                    DataAnalysisMgr.S.CustomEventWithDate(Define.COMPLETE_LEVEL, m_LevelPrefabName);
                     // Progress is raised before the chapter check, so the fifth completion makes
                     // it 5 and passes the chapter.
                     m_Process++;

@@ -66,7 +66,7 @@ namespace SydaTia.Game
             // since the toggle sets both.
             m_ToggleSound.isOn = TMonoSingleton<AudioMgr>.S.isSoundEnable && TMonoSingleton<AudioMgr>.S.isMusicEnable;
             // "BuzzState" defaults to 1, so vibration starts on. It is stored as 1 or 0.
-            m_ToggleVibrate.isOn = PlayerPrefs.GetInt("BuzzState", 1) > 0;
+            m_ToggleVibrate.isOn = PlayerPrefs.GetInt(Define.BUZZ_STATE, 1) > 0;
 
             m_BtnClassic.onClick.AddListener(OnClickClassic);
             m_BtnShare.onClick.AddListener(OnClickShare);
@@ -139,7 +139,7 @@ namespace SydaTia.Game
         {
             TMonoSingleton<AudioMgr>.S.PlaySound(SoundButton.defaultClickSound);
 
-            PlayerPrefs.SetInt("BuzzState", isOn ? 1 : 0);
+            PlayerPrefs.SetInt(Define.BUZZ_STATE, isOn ? 1 : 0);
             // Setting isOn to the value it already has does not fire onValueChanged again.
             m_ToggleVibrate.isOn = isOn;
         }
@@ -148,7 +148,7 @@ namespace SydaTia.Game
         {
             TMonoSingleton<AudioMgr>.S.PlaySound(SoundButton.defaultClickSound);
 
-            TMonoSingleton<DataAnalysisMgr>.S.CustomEvent("ShadeGameLink");
+            TMonoSingleton<DataAnalysisMgr>.S.CustomEvent(Define.EVT_SHARE);
 
             SocialMgr.S.ShareTextWithURL(
                 "Such a Game!",

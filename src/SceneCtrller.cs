@@ -168,11 +168,11 @@ namespace SydaTia.Game
                 switch ((int)TSingleton<LevelMgr>.S.levelProgress)
                 {
                     case 0:
-                        return "p_Level_1";
+                        return Define.CONST_LEVEL1;
                     case 1:
-                        return "p_Level_2";
+                        return Define.CONST_LEVEL2;
                     case 2:
-                        return "p_Level_3";
+                        return Define.CONST_LEVEL3;
                 }
             }
 

@@ -115,7 +115,7 @@ namespace SydaTia.Game
         {
             TMonoSingleton<AudioMgr>.S.PlaySound(SoundButton.defaultClickSound);
 
-            TMonoSingleton<DataAnalysisMgr>.S.CustomEvent("ShadeGameLink");
+            TMonoSingleton<DataAnalysisMgr>.S.CustomEvent(Define.EVT_SHARE);
             TSingleton<SocialMgr>.S.ShareTextWithURL("Such a Game!", "Such a Funny Game! Let's play!",
                 "https://play.google.com/store/apps/details?id=com.example.app");
         }

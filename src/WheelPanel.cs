@@ -59,7 +59,7 @@ namespace SydaTia.Game
             CheckSpinFree();
 
             // 隐藏banner条
-            TSingleton<AdsMgr>.S.HideBannerAd("GamingBanner");
+            TSingleton<AdsMgr>.S.HideBannerAd(Define.AD_GAMING_BANNER);
         }
 
         void CheckSpinFree()
@@ -145,7 +145,7 @@ namespace SydaTia.Game
 
                 if (TMonoSingleton<GameplayMgr>.S.isPlaying)
                 {
-                    TSingleton<AdsMgr>.S.ShowBannerAd("GamingBanner", AdSize.SmartBanner, AdPosition.Bottom, 0, 0, false);
+                    TSingleton<AdsMgr>.S.ShowBannerAd(Define.AD_GAMING_BANNER, AdSize.SmartBanner, AdPosition.Bottom, 0, 0, false);
                 }
             }
         }
@@ -177,7 +177,7 @@ namespace SydaTia.Game
             Wheel();
 
             // 抽积分轮盘次数
-            TMonoSingleton<DataAnalysisMgr>.S.CustomEvent("StartWheel");
+            TMonoSingleton<DataAnalysisMgr>.S.CustomEvent(Define.START_WHEEL);
 
             TSingleton<EventSystem>.S.Send<EventID>(EventID.OnWheelPlay);
 
