@@ -52,8 +52,8 @@ namespace SydaTia.Game
             m_Loader = ResLoader.Allocate("Game");
             m_SprHandler = new SpritesHandler();
             InitGamePool();
-            TSingleton<EventSystem>.S.Register((int)EngineEventID.OnApplicationPauseChange, OnGamePauseChange);
-            TSingleton<EventSystem>.S.Register((int)EngineEventID.OnApplicationFocusChange, OnGameFocusChange);
+            TSingleton<EventSystem>.S.Register(EngineEventID.OnApplicationPauseChange, OnGamePauseChange);
+            TSingleton<EventSystem>.S.Register(EngineEventID.OnApplicationFocusChange, OnGameFocusChange);
 
             UIMgr.S.OpenTopPanel<UIID>(UIID.WorldUIPanel);
 
@@ -68,7 +68,7 @@ namespace SydaTia.Game
 
             // Wheel chances, the init flag and background music run 0.3 seconds after the rest of
             // setup.
-            GameExtensions.CallWithDelay(this, () =>
+            this.CallWithDelay(() =>
             {                
                 DataClassHandler<GameData>.data.wheelData.CheckWheelChance();
                 m_Inited = true;
@@ -77,7 +77,7 @@ namespace SydaTia.Game
             , 0.3f);
 
             // The FPS check runs once, 5 seconds after init.
-            GameExtensions.CallWithDelay(this, () =>
+            this.CallWithDelay(() =>
             {
                 ShowFps.S.CheckFps();
             }, 5.0f);

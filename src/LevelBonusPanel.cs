@@ -50,7 +50,7 @@ namespace SydaTia.Game
             // Shown only while a rewarded ad is ready.
             m_BtnDouble.gameObject.SetActive(GameExtensions.IsRewardReady("Reward0"));
 
-            GameExtensions.CallWithDelay(this, () =>
+            this.CallWithDelay(() =>
             {
                 m_BtnClaim.gameObject.SetActive(true);
             }, 1);

@@ -127,7 +127,7 @@ namespace SydaTia.Game
             // twice.
             m_Rewarded = true;
 
-            PlayerInfoMgr.AddGems((BigInteger)m_RewardNum);
+            PlayerInfoMgr.AddGems(m_RewardNum);
             if (m_RewardSkin > 0)
             {
                 // Unlocked before it is selected as the current ball.

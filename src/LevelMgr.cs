@@ -67,8 +67,8 @@ namespace SydaTia.Game
         public void Init()
         {
             m_HealthCount = 0;
-            TSingleton<EventSystem>.S.Register((int)EventID.OnLevelComplete, OnLevelComplete);
-            TSingleton<EventSystem>.S.Register((int)EventID.OnResetInterTime, OnResetInterTime);
+            TSingleton<EventSystem>.S.Register(EventID.OnLevelComplete, OnLevelComplete);
+            TSingleton<EventSystem>.S.Register(EventID.OnResetInterTime, OnResetInterTime);
             ResetLevelParams();
 
             m_Componments.Add(new SceneCtrller());
@@ -96,7 +96,7 @@ namespace SydaTia.Game
             {
                 m_Componments[i].OnLevelOver();
             }
-            TSingleton<EventSystem>.S.Send((int)EventID.LevelOver);            
+            TSingleton<EventSystem>.S.Send(EventID.LevelOver);            
         }
 
         public void CleanLevel()
@@ -148,7 +148,7 @@ namespace SydaTia.Game
                 }
                 else
                 {
-                    TSingleton<EventSystem>.S.Send((int)EventID.OnLevelComplete, false);
+                    TSingleton<EventSystem>.S.Send(EventID.OnLevelComplete, false);
                 }
             }
         }
@@ -200,7 +200,7 @@ namespace SydaTia.Game
                         // restarts at 1.
                         if (DataClassHandler<GameData>.data.boxShowCount % 3 == 0)
                         {
-                            TSingleton<EventSystem>.S.Send((int)EventID.OnBoxShow, true);
+                            TSingleton<EventSystem>.S.Send(EventID.OnBoxShow, true);
                             DataClassHandler<GameData>.data.boxShowCount = 0;
                         }
 
@@ -209,14 +209,14 @@ namespace SydaTia.Game
                     }
                     else
                     {
-                        TSingleton<EventSystem>.S.Send((int)EventID.OnBoxShow, false);
+                        TSingleton<EventSystem>.S.Send(EventID.OnBoxShow, false);
                     }
                 }
                 else
                 {
                     // Failure restarts the chapter at level 0 with 3 health.
                     ResetLevel();
-                    TSingleton<EventSystem>.S.Send((int)EventID.OnBoxShow, false);
+                    TSingleton<EventSystem>.S.Send(EventID.OnBoxShow, false);
                 }
             }
         }

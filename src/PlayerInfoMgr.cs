@@ -46,12 +46,12 @@ namespace SydaTia.Game
             }
             if (count < 0 && (playerCoins + count) < 0)
             {
-                TSingleton<EventSystem>.S.Send((int)EventID.MoneyNotEnough, 0);
+                TSingleton<EventSystem>.S.Send(EventID.MoneyNotEnough, 0);
                 return false;
             }
 
             m_Data.AddGoldCount(count);
-            TSingleton<EventSystem>.S.Send((int)EventID.OnCoinsAdd, count > 0);
+            TSingleton<EventSystem>.S.Send(EventID.OnCoinsAdd, count > 0);
             return true;
         }
 
@@ -63,12 +63,12 @@ namespace SydaTia.Game
         {
             if (count < 0 && (playerGems + count) < 0)
             {
-                TSingleton<EventSystem>.S.Send((int)EventID.MoneyNotEnough, 1);
+                TSingleton<EventSystem>.S.Send(EventID.MoneyNotEnough, 1);
                 return false;
             }
 
             m_Data.AddGemCount(count);
-            TSingleton<EventSystem>.S.Send((int)EventID.OnGemAdd, count.ToString());
+            TSingleton<EventSystem>.S.Send(EventID.OnGemAdd, count.ToString());
             return true;
         }
     }

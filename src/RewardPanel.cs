@@ -59,7 +59,7 @@ namespace SydaTia.Game
 
             m_TxtReward.text = string.Format("+{0} Tickets", m_RewardNum);
 
-            GameExtensions.CallWithDelay(this, () =>
+            this.CallWithDelay(() =>
             {
                 m_BtnClaim.gameObject.SetActive(true);
             }, 1);

@@ -165,7 +165,7 @@ namespace SydaTia.Game
         {
             if (DataClassHandler<GameData>.data.levelData.GetCurGrade() == 0)
             {
-                switch ((int)TSingleton<LevelMgr>.S.levelProgress)
+                switch (TSingleton<LevelMgr>.S.levelProgress)
                 {
                     case 0:
                         return Define.CONST_LEVEL1;

@@ -25,11 +25,9 @@ namespace SydaTia.Game
         public void InitWheelIds()
         {
             lstWheelIds.Clear();
-            TDWheel temp = null;
             for (int i = 0; i < TDWheelTable.count; i++)
             {
-                temp = TDWheelTable.dataList[i];
-                lstWheelIds.Add(temp);
+                lstWheelIds.Add(TDWheelTable.dataList[i]);
             }
         }
 

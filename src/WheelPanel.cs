@@ -197,7 +197,6 @@ namespace SydaTia.Game
         {
             var angle = 360f / m_RewardCount;
 
-            TDWheel data = null;
             for (int i = 0; i < m_RewardCount; i++)
             {
                 GameObject copyObj = Instantiate(m_ObjWheelBase, m_WheelParent);
@@ -205,7 +204,7 @@ namespace SydaTia.Game
                 // Slice i sits at 45*i + 22.5 degrees, e.g. slice 2 at 112.5.
                 copyObj.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, angle * i + m_Offect));
 
-                data = TDWheelTable.GetData(i);
+                TDWheel data = TDWheelTable.GetData(i);
 
                 copyObj.GetComponent<WheelObjBase>().UpdateUI(data, this);
             }

@@ -62,12 +62,12 @@ namespace Ixberex
         // Engine messages: param[0] is the bool the engine passed.
         protected void OnApplicationPause(bool pause)
         {
-            TSingleton<EventSystem>.S.Send((int)EngineEventID.OnApplicationPauseChange, pause);
+            TSingleton<EventSystem>.S.Send(EngineEventID.OnApplicationPauseChange, pause);
         }
 
         protected void OnApplicationFocus(bool focus)
         {
-            TSingleton<EventSystem>.S.Send((int)EngineEventID.OnApplicationFocusChange, focus);
+            TSingleton<EventSystem>.S.Send(EngineEventID.OnApplicationFocusChange, focus);
         }
     }
 
