@@ -92,8 +92,8 @@ namespace SydaTia.Game
                 string prefabName = data == null ? "p_BaseBall" : data.skin;
 
                 Object prefab = TMonoSingleton<GameplayMgr>.S.MainLoader.LoadSync(prefabName);
-                GameObject super = Object.Instantiate(prefab, TMonoSingleton<GameplayMgr>.S.trsRootEntity) as GameObject;
-                m_Ball = super.GetComponent<BallBase>();
+                GameObject ballObj = Object.Instantiate(prefab, TMonoSingleton<GameplayMgr>.S.trsRootEntity) as GameObject;
+                m_Ball = ballObj.GetComponent<BallBase>();
                 TSingleton<LevelMgr>.S.RegisterBallBase(m_Ball);
                 m_Ball.transform.position = bShow ? vecBallPos : Vector3.one * 5000f;
                 

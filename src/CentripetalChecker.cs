@@ -30,13 +30,13 @@ namespace SydaTia.Game
              
             if (m_Mover != null)
             {
-                Vector3 a1 = m_Mover.transform.position;
-                Vector3 a0 = transform.position;
+                Vector3 moverPos = m_Mover.transform.position;
+                Vector3 centerPos = transform.position;
 
                 // Heights are zeroed so only horizontal distance counts.
-                a1.y = a0.y = 0f;
+                moverPos.y = centerPos.y = 0f;
 
-                float distance = Vector3.Distance(a1, a0);
+                float distance = Vector3.Distance(moverPos, centerPos);
             }
         }
     }

@@ -120,7 +120,7 @@ namespace SydaTia.Game
 
         void UpdateWheel(int key = 0, params object[] param)
         {
-            bool isOrganic = GameExtensions.IsAfNonOrganic();
+            bool isAfNonOrganic = GameExtensions.IsAfNonOrganic();
         }
 
         void ShowHooray(int key,params object[] param)
@@ -137,7 +137,7 @@ namespace SydaTia.Game
 
         void OnWheelChanceChanged(int key, params object[] param)
         {
-            bool isOrganic = GameExtensions.IsAfNonOrganic();
+            bool isAfNonOrganic = GameExtensions.IsAfNonOrganic();
 
             // The value arrives as an object and is parsed through its string form. It must be a
             // whole number or int.Parse throws.
@@ -145,7 +145,7 @@ namespace SydaTia.Game
             {
                 int value = int.Parse(param[0].ToString());
 
-                if(isOrganic && value > 0 && m_WheelDes != null)
+                if(isAfNonOrganic && value > 0 && m_WheelDes != null)
                 {
                     m_WheelDes.ShowDes();
                 }

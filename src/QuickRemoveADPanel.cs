@@ -90,10 +90,10 @@ namespace SydaTia.Game
         /// </summary>
         private void ShowWheelHint()
         {
-            bool hasDes = GameExtensions.IsAfNonOrganic();
-            m_BonusBtn.gameObject.SetActive(hasDes);
+            bool isAfNonOrganic = GameExtensions.IsAfNonOrganic();
+            m_BonusBtn.gameObject.SetActive(isAfNonOrganic);
 
-            if (hasDes && m_WheelDes != null)
+            if (isAfNonOrganic && m_WheelDes != null)
             {
                 m_WheelDes.ShowDes();
             }

@@ -125,8 +125,8 @@ namespace SydaTia.Game
             if (param != null && param.Length > 0)
             {
                 // Parsed from the argument's string form. Non-numeric text throws FormatException.
-                int _uiId = int.Parse(param[0].ToString());
-                if(_uiId == uiID)
+                int panelID = int.Parse(param[0].ToString());
+                if(panelID == uiID)
                 {
                     HideSelfWithAnim();
                 }

@@ -22,13 +22,13 @@ namespace SydaTia.Demo
         {
             if (mover != null)
             {
-                Vector3 a1 = mover.transform.position;
-                Vector3 a0 = transform.position;
+                Vector3 moverPos = mover.transform.position;
+                Vector3 centerPos = transform.position;
 
                 // Heights are zeroed so the distance is measured on the ground plane only.
-                a1.y = a0.y = 0f;
+                moverPos.y = centerPos.y = 0f;
 
-                float distance = Vector3.Distance(a1, a0);
+                float distance = Vector3.Distance(moverPos, centerPos);
             }
         }
     }
